@@ -20,10 +20,10 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<GameObject> toDestroy = new List<GameObject>();
+        internal static int sceneToLoad = -1;
 
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double resumeAt)> coroutines = new List<(MonoBehaviour, IEnumerator, double)>();
         static Action<int> buildScene;
-        static int sceneToLoad = -1;
         static bool keyPressed;
 
         public static double time => frame / 60.0;
@@ -108,22 +108,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void LoadScene(int sceneBuildIndex)
-        {
-            sceneToLoad = sceneBuildIndex;
-        }
-
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            Resume(owner, routine);
-        }
-
         internal static void Print(string line)
         {
             Console.WriteLine($"{time,8:F3}  {line}");
         }
 
-        static void Resume(MonoBehaviour owner, IEnumerator routine)
+        // Runs a coroutine to its next yield, and has it go on when that yield has passed
+        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine.MoveNext())
             {

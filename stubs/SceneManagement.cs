@@ -5,7 +5,7 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(int sceneBuildIndex)
         {
-            Engine.LoadScene(sceneBuildIndex);
+            Engine.sceneToLoad = sceneBuildIndex;
         }
     }
 }
