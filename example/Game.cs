@@ -17,7 +17,7 @@ public static class Game
         Engine.Boot(BuildScene);
     }
 
-    // One action of the player: wait SECONDS, press (a key) or click NAME (the button that calls NAME)
+    // One action of the player: wait SECONDS, press (a key) or click NAME (the scene's button that calls NAME, if it has one)
     public static void Do(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -31,7 +31,7 @@ public static class Game
                 Engine.Frame();
                 break;
             case "click":
-                buttons.GetType().GetMethod(words[1]).Invoke(buttons, null);
+                buttons?.GetType().GetMethod(words[1])?.Invoke(buttons, null);
                 Engine.Frame();
                 break;
         }
@@ -39,6 +39,7 @@ public static class Game
 
     static void BuildScene(int scene)
     {
+        buttons = null;
         switch (scene)
         {
             case 0:
