@@ -16,8 +16,6 @@ public class GameManager : MonoBehaviour
 
     private int indexNumber;
 
-    private List<float> tempList;
-
     public List<float> beatsToKnock;
 
     public List<Sprite> barList;
@@ -65,8 +63,7 @@ public class GameManager : MonoBehaviour
         foreach (Rhythm rhythm in thisLevelRhythms)
         {
             indexNumber = thisLevelRhythms.IndexOf(rhythm) * 8;
-            tempList = rhythm.rhythmNumbers;
-            foreach (float rhythmPulses in tempList)
+            foreach (float rhythmPulses in rhythm.rhythmNumbers)
             {
                 if (levelOne)
                 {
