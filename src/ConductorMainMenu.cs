@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 public class ConductorMainMenu : MonoBehaviour
 {
-    #region scoreTrackerVariables
+    #region Song Beat and Timing Variables
     public float songBpm; //The Beats Per Minute of the song
     public float secPerBeat; //Number of Seconds before each beat
     public float songPosition; //Current position of the song (seconds)
